@@ -192,6 +192,7 @@ public class UITool : MonoBehaviour
 		levelUI.GetComponentsInChildren<Image> () [5].SetTransparency (0.0f);
 		levelUI.GetComponentsInChildren<Image> () [6].SetTransparency (0.0f);
 		levelUI.GetComponentsInChildren<Image> () [7].SetTransparency (0.0f);
+		levelUI.GetComponentsInChildren<Image> () [8].SetTransparency (0.0f);
 		levelUI.GetComponentsInChildren<Image> () [Global.locId + 3].SetTransparency (0.5f);
 		btPS.gameObject.SetActive (false);
 	}

@@ -1,0 +1,7 @@
+public class CameraShop : CameraLoc
+{
+	public int wid {
+		get { return loc; }
+		set { loc = value; }
+	}
+}
