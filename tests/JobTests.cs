@@ -195,22 +195,23 @@ public class JobTests
 	[Fact]
 	public void EndLevelKeepsTheBestScoreAndShowsOneAdAtGameOver ()
 	{
+		int ads = Advertisement.shown;
 		Do ("money=1500", "btPLAY", "btLCLAST", "btLCLAST", "btLCBUY");
-		Do ("score=80", "EndLevel");
+		Assert.DoesNotContain ("type=4", Do ("score=80", "EndLevel"));
 		Assert.True (Shown ("levelUI"));
 		Assert.Equal ("Rooftops", Text ("title"));
 		Assert.Equal ("picture Rooftops", Highlighted ("levelUI"));
+		Assert.Equal (0, Example.Named ("levelUI").GetComponentsInChildren<Image> () [8].color.a);
 		Assert.Equal ("80", Text ("scoreCounterLevel"));
 		Assert.Equal ("next wave", Text ("btLVRST"));
 		Assert.Equal (80, PlayerPrefs.GetInt ("hs"));
-		int ads = Advertisement.shown;
 		string printed = Do ("score=30", "lives=0", "EndLevel", "EndLevel");
 		Assert.Equal (ads + 1, Advertisement.shown);
 		Assert.Single (printed.Split ('\n'), l => l.Contains ("score=30&type=4"));
 		Assert.Equal ("restart", Text ("btLVRST"));
 		Assert.Equal (80, PlayerPrefs.GetInt ("hs"));
 		Global.ads = false;
-		Do ("btLVRST", "EndLevel");
+		Do ("btLVRST", "lives=0", "EndLevel");
 		Assert.Equal (ads + 1, Advertisement.shown);
 	}
 
