@@ -156,12 +156,7 @@ public static class Example
 			Picture ("heart icon", heart);
 		}
 		Buttons (hud, "btPS");
-		GameObject level = Panel ("levelUI");
-		Label ("header", level, "wave over");
-		Label ("title", level, "");
-		Picture ("score icon", level);
-		Picture ("money icon", level);
-		Pictures (level);
+		GameObject level = TitledPanel ("levelUI", "wave over");
 		Label ("scoreCounterLevel", level, "");
 		Label ("moneyCounterLevel", level, "");
 		Buttons (level, "btLVRST", "btLVSHOP", "btLVHS", "btLVLOC", "btLVHOME");
@@ -186,15 +181,10 @@ public static class Example
 		ui.OnPauseOn += u => Console.WriteLine ("event: OnPauseOn");
 		ui.OnPauseOff += u => Console.WriteLine ("event: OnPauseOff");
 	}
-	// Text [1] is the title, Images [3..8] the pictures; costCounterLoc, hidden at times, comes last.
+	// costCounterLoc, hidden at times, comes after the texts read by index.
 	private static void LocPanel ()
 	{
-		GameObject loc = Panel ("locUI");
-		Label ("header", loc, "locations");
-		Label ("title", loc, "");
-		Picture ("money icon", loc);
-		Picture ("cost icon", loc);
-		Pictures (loc);
+		GameObject loc = TitledPanel ("locUI", "locations");
 		Label ("locationNameLoc", loc, "");
 		Label ("moneyCounterLoc", loc, "");
 		Buttons (loc, "btLCBUY", "btLCNEXT", "btLCLAST", "btLCBACK");
@@ -215,11 +205,18 @@ public static class Example
 	{
 		Obj (name, parent).AddComponent<Image> ();
 	}
-	private static void Pictures (GameObject parent)
+	// Text [1] is the title and Images [3..8] the locations' pictures.
+	private static GameObject TitledPanel (string name, string header)
 	{
+		GameObject panel = Panel (name);
+		Label ("header", panel, header);
+		Label ("title", panel, "");
+		Picture ("score icon", panel);
+		Picture ("money icon", panel);
 		foreach (string l in Global.loc) {
-			Picture ("picture " + l, parent);
+			Picture ("picture " + l, panel);
 		}
+		return panel;
 	}
 	private static GameObject Panel (string name)
 	{
