@@ -293,7 +293,6 @@ public class JobTests
 		Do ("score=25", "EndLevel", "btLVHS");
 		Assert.Equal (new[] { "25", "0" }, Example.Named ("hsUI").GetComponentsInChildren<Text> ().Take (2).Select (t => t.text));
 		Do ("btHSBACK", "score=70", "lives=0", "EndLevel");
-		Thread.Sleep (500);
 		Do ("btLVHS");
 		Assert.Equal (new[] { "70", "70" }, Example.Named ("hsUI").GetComponentsInChildren<Text> ().Take (2).Select (t => t.text));
 		Do ("btHSBACK");

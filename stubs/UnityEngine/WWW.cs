@@ -1,5 +1,6 @@
 // A plain stand-in for Unity's WWW: a GET through .NET's HttpClient, which honours HttpClient.DefaultProxy.
-// A failed request leaves text empty, as in Unity.
+// The stand-in's frames take no real time, so the request ends before the constructor returns, as one that
+// ends within a frame; a failed request leaves text empty, as in Unity.
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -16,19 +17,13 @@ namespace UnityEngine
 			client.Timeout = TimeSpan.FromSeconds (3);
 			Console.WriteLine ("request: GET " + url);
 			request = client.GetStringAsync (url);
-		}
-		public string text {
-			get {
-				Wait ();
-				return request.IsCompletedSuccessfully ? request.Result : "";
-			}
-		}
-		internal void Wait ()
-		{
 			try {
 				request.Wait ();
 			} catch (AggregateException) {
 			}
+		}
+		public string text {
+			get { return request.IsCompletedSuccessfully ? request.Result : ""; }
 		}
 	}
 }
