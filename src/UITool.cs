@@ -276,6 +276,7 @@ public class UITool : MonoBehaviour
 	{
 		pause = true;
 		pauseAnim.Play ("Show");
+		SetupVolumeButtonsPause ();
 		EnablePauseUIBT ();
 		btPS.gameObject.SetActive (false);
 		
