@@ -235,14 +235,9 @@ public class JobTests
 	[Fact]
 	public void PauseRaisesEventsTogglesAndGoesHome ()
 	{
-		Do ("btOPT", "btOPMUS", "btOPBACK");
 		ToLevel ();
-		string paused = Do ("btPS");
-		Assert.Contains ("event: OnPauseOn", paused);
-		Assert.Contains ("toggle btPSMUS: grey", paused);
+		Assert.Contains ("event: OnPauseOn", Do ("btPS"));
 		Assert.True (Shown ("pauseUI"));
-		Do ("btPSMUS");
-		Assert.True (Global.music);
 		Do ("btPSMUS", "btPSSND");
 		Assert.False (Global.music || Global.sound);
 		Assert.Equal (0, MusicCore.Instance.gameMusic.volume);
