@@ -139,7 +139,7 @@ public class UITool : MonoBehaviour
 	private void UpdateRage ()
 	{
 		if (rageLine.rectTransform.sizeDelta.x <= 290) {
-			rageLine.rectTransform.sizeDelta = new Vector2 (System.Convert.ToSingle (29 * (Global.rage * 10)), 20);
+			rageLine.rectTransform.sizeDelta = new Vector2 (29 * (Global.rage * 10), 20);
 		}
 		if (rageLine.rectTransform.sizeDelta.x < 0) {
 			rageLine.rectTransform.sizeDelta = new Vector2 (0, 20);
