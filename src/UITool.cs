@@ -163,9 +163,7 @@ public class UITool : MonoBehaviour
 		EnableLevelUIBT ();
 		GameAPI.Instance.MakeSaveData ();
 		if (Global.score != 0 && PlayerPrefs.HasKey ("hs") == true) {
-			int SavedValue = PlayerPrefs.GetInt ("hs");
-			
-			if (Global.score > SavedValue) {
+			if (Global.score > PlayerPrefs.GetInt ("hs")) {
 				PlayerPrefs.SetInt ("hs", Global.score);
 			}
 		} else if (PlayerPrefs.HasKey ("hs") == false) {
@@ -179,7 +177,7 @@ public class UITool : MonoBehaviour
 					Advertisement.Show ();
 				}
 				if (Global.score != 0) {
-					WWW www = new WWW ("http://scores.example/scores/punch/api.php?score=" + Global.score + "&type=" + 4);
+					new WWW ("http://scores.example/scores/punch/api.php?score=" + Global.score + "&type=" + 4);
 				}
 			}
 			btLVRST.transform.GetComponentInChildren<Text> ().text = "restart";
