@@ -177,7 +177,7 @@ public class UITool : MonoBehaviour
 					Advertisement.Show ();
 				}
 				if (Global.score != 0) {
-					new WWW ("http://scores.example/scores/punch/api.php?score=" + Global.score + "&type=" + 4);
+					new WWW ("http://scores.example/scores/punch/api.php?score=" + Global.score + "&type=4");
 				}
 			}
 			btLVRST.transform.GetComponentInChildren<Text> ().text = "restart";
