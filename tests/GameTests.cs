@@ -13,10 +13,10 @@ using Xunit;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-// Each job of ../shared/JOBS.md through the example's scenes, then the rules the jobs rest on.
-public class JobTests
+// What a player does, through the example's scenes, then the rules it rests on.
+public class GameTests
 {
-	public JobTests ()
+	public GameTests ()
 	{
 		Engine.Step (0);
 		File.Delete (PlayerPrefs.path);
